@@ -9,7 +9,7 @@ using System.Linq;
 namespace SolidWorks.Interop.swconst
 {
     public enum swDocumentTypes_e { swDocPART = 1, swDocASSEMBLY = 2, swDocDRAWING = 3 }
-    public enum swSaveAsOptions_e { swSaveAsOptions_Copy = 2 }
+    public enum swSaveAsOptions_e { swSaveAsOptions_Silent = 1 }
     public enum swCustomPropertyAddOption_e { swCustomPropertyReplaceValue = 2 }
     public enum swCommandTabButtonTextDisplayStyle_e { swCommandTabButton_TextBelow = 2 }
 }
