@@ -24,21 +24,21 @@ namespace Briteza.Pdm.Addin.Solidworks2018
         /// <returns></returns>
         private string _SaveCurrentFile()
         {
-            SolidWorks.Interop.sldworks.IModelDoc2 curswFileMethod = (SolidWorks.Interop.sldworks.IModelDoc2)m_swApp.ActiveDoc;
-            if (curswFileMethod == null)
+            SolidWorks.Interop.sldworks.IModelDoc2 curswDoc = (SolidWorks.Interop.sldworks.IModelDoc2)m_swApp.ActiveDoc;
+            if (curswDoc == null)
             {
                 throw new System.Exception("请打开文件后再操作!");
             }
-            int nErr = new int();
-            int nWarn = new int();
+            int nErr = 0;
+            int nWarn = 0;
 
             // A failed save throws, so check-in never goes ahead with an unsaved document.
-            if (!curswFileMethod.Save3((int)SolidWorks.Interop.swconst.swSaveAsOptions_e.swSaveAsOptions_Silent, ref nErr, ref nWarn))
+            if (!curswDoc.Save3((int)SolidWorks.Interop.swconst.swSaveAsOptions_e.swSaveAsOptions_Silent, ref nErr, ref nWarn))
             {
                 throw new System.Exception("保存失败!取消检入");
             }
 
-            return curswFileMethod.GetPathName();
+            return curswDoc.GetPathName();
         }
 
         /// <summary>
