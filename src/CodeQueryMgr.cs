@@ -49,12 +49,12 @@ namespace Briteza.Pdm.Addin.Solidworks2018
             // existing values; skipped if there is no active configuration.
             if (configuration != null)
             {
-                mgr = ((Configuration)configuration).CustomPropertyManager;
+                mgr = configuration.CustomPropertyManager;
 
                 foreach (var oConfigItem in _cfgRewrite.lstItem)
                 {
-                    // 30 is passed as the property type for every item.
-                    mgr.Add3(oConfigItem.rewriteProp, 30, _objData.GetPropVal(oConfigItem.codeProp),
+                    // Every item is written as a text property.
+                    mgr.Add3(oConfigItem.rewriteProp, (int)swCustomInfoType_e.swCustomInfoText, _objData.GetPropVal(oConfigItem.codeProp),
                         (int)swCustomPropertyAddOption_e.swCustomPropertyReplaceValue);
                 }
             }
@@ -68,7 +68,7 @@ namespace Briteza.Pdm.Addin.Solidworks2018
             {
                 foreach (var oConfigItem in _cfgRewrite.lstItem)
                 {
-                    mgr.Add3(oConfigItem.rewriteProp, 30, _objData.GetPropVal(oConfigItem.codeProp),
+                    mgr.Add3(oConfigItem.rewriteProp, (int)swCustomInfoType_e.swCustomInfoText, _objData.GetPropVal(oConfigItem.codeProp),
                         (int)swCustomPropertyAddOption_e.swCustomPropertyReplaceValue);
                 }
             }

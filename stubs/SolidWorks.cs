@@ -10,6 +10,7 @@ namespace SolidWorks.Interop.swconst
 {
     public enum swDocumentTypes_e { swDocPART = 1, swDocASSEMBLY = 2, swDocDRAWING = 3 }
     public enum swSaveAsOptions_e { swSaveAsOptions_Silent = 1 }
+    public enum swCustomInfoType_e { swCustomInfoText = 30 }
     public enum swCustomPropertyAddOption_e { swCustomPropertyReplaceValue = 2 }
     public enum swCommandTabButtonTextDisplayStyle_e { swCommandTabButton_TextBelow = 2 }
 }
