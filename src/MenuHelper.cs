@@ -112,7 +112,7 @@ namespace Briteza.Pdm.Addin.Solidworks2018
             }
 
             cmdGroup = _swAddin.CmdMgr.CreateCommandGroup2(
-                        m_nUIGroupID, //user ID for this command group, used throughout main to identify commandGroup                        
+                        m_nUIGroupID, //user ID for this command group, used throughout the add-in to identify commandGroup                        
                         strCmdGroupTitle,
                         strCmdGroupTooltip,
                         "",  //hint or status text
@@ -126,14 +126,14 @@ namespace Briteza.Pdm.Addin.Solidworks2018
             cmdGroup.SmallMainIcon = m_bhBmp.CreateFileFromResourceBitmap("Briteza.Pdm.Addin.Solidworks2018.MainIconSmall.bmp", thisAssembly);
 
             //添加菜单
-            const int commandIndex0 = 2;
+            const int menuToolbarOption = (int)SolidWorks.Interop.swconst.swCommandItemType_e.swToolbarItem;
             foreach (var meunItem in m_lstAllMenuItem)
             {
                 if (-1 != meunItem.menuID)
                 {
                     // The returned index is kept so each item's command ID can be looked up from
                     // the group when the tabs are built.
-                    meunItem.cmdIndex = cmdGroup.AddCommandItem2(meunItem.name, -1, meunItem.hint, meunItem.name, meunItem.imageIndex, meunItem.callbackFunName, meunItem.enableMethodName, meunItem.menuID, commandIndex0);
+                    meunItem.cmdIndex = cmdGroup.AddCommandItem2(meunItem.name, -1, meunItem.hint, meunItem.name, meunItem.imageIndex, meunItem.callbackFunName, meunItem.enableMethodName, meunItem.menuID, menuToolbarOption);
                 }
             }
             // The group is activated before the tabs are built, since the tab boxes take their
@@ -152,7 +152,7 @@ namespace Briteza.Pdm.Addin.Solidworks2018
                     cmdTab = null;
                 }
 
-                //if cmdTab is null, must be first main, so add tabs for all doc types
+                //if cmdTab is null, must be first load, so add tabs for all doc types
                 if (cmdTab == null)
                 {
                     cmdTab = _swAddin.CmdMgr.AddCommandTab(i, strCmdGroupTitle);

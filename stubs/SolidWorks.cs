@@ -12,6 +12,7 @@ namespace SolidWorks.Interop.swconst
     public enum swSaveAsOptions_e { swSaveAsOptions_Silent = 1 }
     public enum swCustomInfoType_e { swCustomInfoText = 30 }
     public enum swCustomPropertyAddOption_e { swCustomPropertyReplaceValue = 2 }
+    public enum swCommandItemType_e { swToolbarItem = 2 }
     public enum swCommandTabButtonTextDisplayStyle_e { swCommandTabButton_TextBelow = 2 }
 }
 
